@@ -1,4 +1,5 @@
 // Opens a page of the running demo site in Debian's chromium.
+const assert = require('node:assert');
 const { chromium } = require('playwright-core');
 
 const base = 'http://127.0.0.1:' + (process.env.PORT || 8080);
@@ -11,6 +12,9 @@ async function openPage(t, path) {
   });
   t.after(() => browser.close());
   const page = await browser.newPage();
+  const errors = [];
+  page.on('pageerror', (error) => errors.push(error.message));
+  t.after(() => assert.deepStrictEqual(errors, [], 'the page threw'));
   await page.goto(base + path);
   return page;
 }

@@ -10,7 +10,7 @@ fi
 npm ci
 ./start.sh &
 SITE=$!
-trap 'kill $SITE 2>/dev/null; wait $SITE' EXIT
+trap 'kill $SITE 2>/dev/null; wait $SITE || true' EXIT
 # The first request of each page compiles it.
 for page in demo/TextEditList/TextEditList.aspx DemoWebSite/Validator/Default.aspx; do
     until curl -sf -o /dev/null "http://127.0.0.1:$PORT/$page"; do

@@ -40,22 +40,14 @@ AjaxSet.TextEditList.prototype = {
         e.preventDefault();
         if (button.getAttribute('disabled')) return;
         var row = button.parentNode.parentNode;
-        var addField = this._getAddField();
+        var addField = $get(this.get_element().id + '_addField');
         if (row === addField.parentNode.parentNode) {
             this._addRow(row, addField);
         }
         else if (!this._deleteConfirm || window.confirm(this._deleteConfirm)) {
             row.parentNode.removeChild(row);
-            if (Array.remove(this._addedRows, row)) this._numberAddedRows();
+            if (Array.remove(this._addedRows, row)) this._numberAddedRows(addField);
         }
-    },
-
-    _getAddField: function() {
-        var fields = this.get_element().getElementsByTagName('input');
-        for (var i = 0; i < fields.length; i++) {
-            if (/\$addField$/.test(fields[i].name)) return fields[i];
-        }
-        return null;
     },
 
     _addRow: function(addRow, addField) {
@@ -86,14 +78,13 @@ AjaxSet.TextEditList.prototype = {
         addRow.parentNode.insertBefore(row, addRow);
         addField.value = '';
         this._addedRows.push(row);
-        this._numberAddedRows();
+        this._numberAddedRows(addField);
     },
 
     // Added rows are numbered on from the rendered ones (items ends with the add row's empty text),
     // without gaps: the server takes each index past its items as a new item, in order, and then
     // drops every item whose index is missing from the form.
-    _numberAddedRows: function() {
-        var addField = this._getAddField();
+    _numberAddedRows: function(addField) {
         var uniqueID = addField.name.substr(0, addField.name.length - '$addField'.length);
         for (var i = 0; i < this._addedRows.length; i++) {
             var index = this._items.length - 1 + i;

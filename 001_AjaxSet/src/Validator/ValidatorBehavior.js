@@ -43,11 +43,10 @@ AjaxSet.ValidatorBehavior.prototype = {
         __AtlasValidatorExtendersInProgress++;
         __Submiting = true;
         Sys.UI.DomElement.addCssClass(this._getField(), this._UpdatingCssClass);
+        var check = { value: value, isValid: isValid };
         var onAnswer = Function.createDelegate(this, this._onAnswer);
         Sys.Net.WebServiceProxy.invoke(this._ServicePath || window.location.pathname, this._ServiceMethod,
-            false, { value: value, isValid: isValid }, onAnswer,
-            function(error, context) { onAnswer(error.get_message(), context); },
-            { value: value, isValid: isValid });
+            false, check, onAnswer, function(error, context) { onAnswer(error.get_message(), context); }, check);
         return isValid;
     },
 

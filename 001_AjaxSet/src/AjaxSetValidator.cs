@@ -90,8 +90,9 @@ namespace AjaxSet
             {
                 // While any extender reports work in progress, submit is refused. Once none are
                 // pending, any invalid count or a failed WebForm_OnSubmit resets both counters and
-                // blocks the submit. Otherwise onsubmit is cleared before theForm.submit(), so the
-                // handler does not run a second time.
+                // blocks the submit. Otherwise, run as the form's own submit handler, it lets that
+                // submit go on; run after the last answer, it clears onsubmit before theForm.submit(),
+                // so the handler does not run a second time.
                 string mockup = @"var __AtlasValidatorExtendersInProgress = 0;
 var __AtlasValidatorExtendersInvalid = 0;
 var __Submiting = false;
@@ -103,7 +104,7 @@ formSubmitMockup = function() {
       __AtlasValidatorExtendersInProgress = 0;
       __AtlasValidatorExtendersInvalid = 0;
       return false;
-    } else {
+    } else if (this !== theForm) {
       theForm.onsubmit = null;
       theForm.submit();
     }

@@ -120,9 +120,11 @@ namespace AjaxSet
             if (Page != null)
             {
                 // A single TextBox is re-IDed as "0", "1", ... and registered each time, so every
-                // rendered field's key reaches LoadPostData.
+                // rendered field's key reaches LoadPostData. The "NewItem" row renders as
+                // "addField", so its index is not registered.
                 for (int i = 0; i < this.Items.Count; i++)
                 {
+                    if (this.Items[i].Value == "NewItem") continue;
                     _controlToRepeat.ID = i.ToString(NumberFormatInfo.InvariantInfo);
                     Page.RegisterRequiresPostBack(_controlToRepeat);
                 }
@@ -494,9 +496,8 @@ namespace AjaxSet
         protected override void CreateChildControls()
         {
             base.CreateChildControls();
-            // This relies on the items field having been set by an earlier Items access. It adds
-            // exactly one "NewItem" placeholder, which renders as the add row.
-            if (items.FindByValue("NewItem") == null) items.Add(new ListItem(String.Empty, "NewItem"));
+            // It adds exactly one "NewItem" placeholder, which renders as the add row.
+            if (Items.FindByValue("NewItem") == null) Items.Add(new ListItem(String.Empty, "NewItem"));
         }
 
         public override void DataBind()

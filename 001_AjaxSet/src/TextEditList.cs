@@ -149,9 +149,6 @@ namespace AjaxSet
 
             if (this.Items.Count > 0)
             {
-                // controlStyle is read only when a style already exists, so reading it does not
-                // create one.
-                Style controlStyle = this.ControlStyleCreated ? this.ControlStyle : null;
                 short savedTabIndex = this.TabIndex;
                 bool restoreTabItemDirty = false;
 

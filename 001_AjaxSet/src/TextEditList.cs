@@ -443,7 +443,6 @@ namespace AjaxSet
             }
         }
 
-        ListItemCollection items;
         bool _hasNotifiedOfChange;
 
         public override ListItemCollection Items
@@ -452,7 +451,7 @@ namespace AjaxSet
             {
                 // base.Items is re-fetched on every access, and the cleanup below runs at most
                 // once per request.
-                items = base.Items;
+                ListItemCollection items = base.Items;
                 // When there is a postback event with index out of range
                 // the listControl will pass the data to it.
                 // So the text in it is filled
